@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// Collision sounds on Unity
+/// </summary>
+[RequireComponent(typeof(AudioSource))]
+public class ObjectSounds : MonoBehaviour
+{
+    public AudioClip[] grassImpact;
+    public AudioClip[] woodImpact;
+    public AudioSource audioSource;
+
+    private void OnCollisionEnter(Collision other)
+    {
+        var playerCollisionObjects = other.gameObject.name == "Ground" ? this.grassImpact : this.woodImpact;
+        
+        this.audioSource.clip = playerCollisionObjects[Random.Range(0, playerCollisionObjects.Length)];
+        this.audioSource.Play();
+    }
+}
