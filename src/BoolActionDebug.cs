@@ -8,9 +8,11 @@ public class BoolActionDebug : MonoBehaviour
 
     public void BoolDebug(bool state)
     {
+        Debug.Log("Bool action: " + state);
     }
 
     public void FloatDebug(float value)
     {
+        Debug.Log("Float action: " + value);
     }
 }

@@ -37,5 +37,12 @@ public static class Enums
         {
             FrisbeeOrHoop
         }
+
+        public enum Directions
+        {
+            None = 0,
+            Left = 1,
+            Right = 2
+        }
         
 }

@@ -32,17 +32,16 @@ public class SnapTurn : MonoBehaviour
     /// <summary>
     /// Responsible for listening for valid X axis and button input.
     /// </summary>
-    void Start ()
+    void OnEnable ()
     {
-        // Listeners are removed in OnDestroy, not OnDisable, so disabling this component does not
-        // unsubscribe; SnapTurnPlayer can still run from these events.
+        // Listeners are removed in OnDisable, so a disabled SnapTurn (snap turn off) never turns.
         ControlPressed.Activated.AddListener(SnapTurnPlayer);
         ControlLeft.Activated.AddListener(Left);
         ControlRight.Activated.AddListener(Right);
         ControlNone.Activated.AddListener(None);
     }
 
-    private void OnDestroy()
+    private void OnDisable()
     {
         ControlPressed.Activated.RemoveListener(SnapTurnPlayer);
         ControlLeft.Activated.RemoveListener(Left);
