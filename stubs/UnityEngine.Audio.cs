@@ -11,19 +11,15 @@ namespace UnityEngine
         public AudioClip clip;
         /// <summary>Set once the source has played, for a test to read.</summary>
         public bool isPlaying { get; private set; }
-        /// <summary>The clip last played by Play or PlayOneShot, for a test to read.</summary>
-        public AudioClip lastPlayed { get; private set; }
+        /// <summary>The clips played by Play and PlayOneShot, in order, for a test to read.</summary>
+        public List<AudioClip> played { get; } = new List<AudioClip>();
 
-        public void Play()
-        {
-            isPlaying = true;
-            lastPlayed = clip;
-        }
+        public void Play() => PlayOneShot(clip);
 
         public void PlayOneShot(AudioClip oneShot)
         {
             isPlaying = true;
-            lastPlayed = oneShot;
+            played.Add(oneShot);
         }
     }
 }
