@@ -64,13 +64,18 @@ public abstract class GameTest : IDisposable
     /// <summary>Runs until the dog is back: idle, or wanting to tug.</summary>
     protected static bool Returned() => Engine.RunUntil(() => DogAnimator.GetBool("Idle") || DogAnimator.GetBool("Playing"), 20);
 
-    /// <summary>A fetch of the bone that ends in tug play (Random.value 0.77 at the return).</summary>
+    /// <summary>A fetch whose Random.value at the return is 0.25 (seed 1: the dog lets go) or 0.77 (seed 2: tug, for a Bone or Stick).</summary>
+    protected static void Fetch(GameObject toy, int seed)
+    {
+        Throw(toy);
+        Assert.True(Engine.RunUntil(() => DogAnimator.state == "BeagleIdleToConsume", 10));
+        UnityEngine.Random.InitState(seed);
+        Assert.True(Returned());
+    }
+
     protected static void FetchToTug()
     {
-        Throw(Bone);
-        Assert.True(Engine.RunUntil(() => DogAnimator.state == "BeagleIdleToConsume", 10));
-        UnityEngine.Random.InitState(2);
-        Assert.True(Returned());
+        Fetch(Bone, 2);
         Assert.True(DogAnimator.GetBool("Playing"));
     }
 }
