@@ -46,6 +46,7 @@ public abstract class GameTest : IDisposable
     {
         One<StartUI>().StartGame();
         Engine.Frame();
+        Engine.Frame();
     }
 
     // The yard
