@@ -54,10 +54,8 @@ namespace UnityEngine
     public class Collision
     {
         public GameObject gameObject { get; }
-        public Collider collider { get; }
         internal Collision(Collider other)
         {
-            collider = other;
             gameObject = other.attachedRigidbody != null ? other.attachedRigidbody.gameObject : other.gameObject;
         }
     }
