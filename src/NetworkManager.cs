@@ -21,7 +21,7 @@ public class NetworkManager : MonoBehaviour
         string newPath = this.Path + Settings.Instance.Version.Replace(".", "-");
         
         Debug.Log("Checking for updates...");
-        UnityWebRequest www = UnityWebRequest.Get(newPath);
+        using UnityWebRequest www = UnityWebRequest.Get(newPath);
         yield return www.SendWebRequest();
         
         if (www.isNetworkError || www.isHttpError)

@@ -31,6 +31,7 @@ public class PointerToggle : MonoBehaviour
 
     public void DisableMenu()
     {
+        this.MenuUI.SetActive(false);
         this.Teleport.SetActive(true);
         this.UISelect.SetActive(false);
     }

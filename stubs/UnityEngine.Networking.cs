@@ -17,7 +17,7 @@ namespace UnityEngine.Networking
         public override bool isDone => task.IsCompleted;
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         private readonly string url;
@@ -30,6 +30,8 @@ namespace UnityEngine.Networking
         private UnityWebRequest(string url) { this.url = url; }
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri);
+
+        public void Dispose() { }
 
         public UnityWebRequestAsyncOperation SendWebRequest() => new UnityWebRequestAsyncOperation { task = Fetch() };
 
