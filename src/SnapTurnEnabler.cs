@@ -9,7 +9,7 @@ public class SnapTurnEnabler : MonoBehaviour
     /// </summary>
     public GameObject RightTeleporterToDisable;
     /// <summary>
-    /// [ChangeTurnMethod] Start is called when the object is initialized.
+    /// Start is called when the object is initialized.
     /// </summary>
     public void Start()
     {
@@ -18,7 +18,7 @@ public class SnapTurnEnabler : MonoBehaviour
     }
 
     /// <summary>
-    /// [ChangeTurnMethod] OnEnable gets called as soon as the object is enabled. This is
+    /// OnEnable gets called as soon as the object is enabled. This is
     /// mostly used to begin listening to events.
     /// </summary>
     public void OnEnable()
@@ -29,7 +29,7 @@ public class SnapTurnEnabler : MonoBehaviour
     }
 
     /// <summary>
-    /// [ChangeTurnMethod] OnDisable gets called as soon as the object is disabled. This is
+    /// OnDisable gets called as soon as the object is disabled. This is
     /// mostly used to stop listening to events.
     /// </summary>
     public void OnDisable()
@@ -38,7 +38,7 @@ public class SnapTurnEnabler : MonoBehaviour
     }
 
     /// <summary>
-    /// [ChangeTurnMethod] Called when a settings loaded event is sent.
+    /// Called when a settings loaded event is sent.
     /// </summary>
     private void OnSettingsLoaded()
     {
@@ -47,7 +47,7 @@ public class SnapTurnEnabler : MonoBehaviour
     
     
     /// <summary>
-    /// [ChangeTurnMethod] Handles the rotation of this object
+    /// Handles the rotation of this object
     /// which translates to smooth/snap turn. <see cref="SnapTurn "/>
     /// </summary>
     private void UpdateSnapTurn()
