@@ -33,10 +33,10 @@ public class InnerBounds : MonoBehaviour
         this._resetObjects.Add(active);
         active.transform.position = this.Target.position;
         active.transform.rotation = this.Target.rotation;
-        foreach(Transform childrenDisplace in active.ResetChildren)
+        foreach(Transform child in active.ResetChildren)
         {
-            childrenDisplace.transform.localPosition = Vector3.zero;
-            childrenDisplace.transform.localEulerAngles = Vector3.zero;
+            child.transform.localPosition = Vector3.zero;
+            child.transform.localEulerAngles = Vector3.zero;
         }
         Rigidbody[] rigids = active.GetComponentsInChildren<Rigidbody>();
         foreach(Rigidbody rigid in rigids)

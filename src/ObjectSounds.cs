@@ -12,9 +12,9 @@ public class ObjectSounds : MonoBehaviour
 
     private void OnCollisionEnter(Collision other)
     {
-        var playerCollisionObjects = other.gameObject.name == "Ground" ? this.grassImpact : this.woodImpact;
+        var impactClips = other.gameObject.name == "Ground" ? this.grassImpact : this.woodImpact;
         
-        this.audioSource.clip = playerCollisionObjects[Random.Range(0, playerCollisionObjects.Length)];
+        this.audioSource.clip = impactClips[Random.Range(0, impactClips.Length)];
         this.audioSource.Play();
     }
 }

@@ -22,10 +22,10 @@ public class PointerTouch : MonoBehaviour
 
         if(ev.IsValid)
         {
-            InteractableFacade iMarker = ev.CollisionData.transform.GetComponent<InteractableFacade>();
-            if(iMarker != null)
+            InteractableFacade interactable = ev.CollisionData.transform.GetComponent<InteractableFacade>();
+            if(interactable != null)
             {
-                iMarker.Touched.Invoke(this.Interactor);
+                interactable.Touched.Invoke(this.Interactor);
             }
         }
     }

@@ -92,8 +92,8 @@ public class Settings : MonoBehaviour
 
 
         //Set Display
-        PostProcessVolume[] cams = GameObject.FindObjectsOfType<PostProcessVolume>();
-        foreach(PostProcessVolume cam in cams)
+        PostProcessVolume[] volumes = GameObject.FindObjectsOfType<PostProcessVolume>();
+        foreach(PostProcessVolume volume in volumes)
         {
             PostProcessProfile pf = this.Normal;
             switch(this.DisplayType)
@@ -111,7 +111,7 @@ public class Settings : MonoBehaviour
                     pf = this.Tritanopia;
                     break;
             }
-            cam.profile = pf;
+            volume.profile = pf;
         }
     }
 }
