@@ -1,12 +1,11 @@
-using System;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
 public class IdleAnimatorScript : StateMachineBehaviour
 {
-	override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, Int32 layerIndex)
+	override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		Int32 nextIdle = animator.GetInteger("RandomIdle");
+		int nextIdle = animator.GetInteger("RandomIdle");
 		while (nextIdle == animator.GetInteger("RandomIdle"))
 		{
 			nextIdle = Random.Range(0, 7);

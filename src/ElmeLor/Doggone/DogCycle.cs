@@ -194,7 +194,7 @@ namespace ElmeLor.Doggone
                     //----------
                     // Simulate pickup and return
                     SetAnimatorStates(DogState.idle);
-                    var targetRigidBody = target.gameObject.GetComponent<Rigidbody>();
+                    var targetRigidBody = target.GetComponent<Rigidbody>();
                     targetRigidBody.transform.position = ToyAttachPoint.position;
                     FixedJoint joint = ToyAttachPoint.gameObject.AddComponent<FixedJoint>();
                     joint.enableCollision = false;
@@ -448,7 +448,7 @@ namespace ElmeLor.Doggone
             
             //----------
             // Set animations states
-            Debug.Log($"Dog animation state request: {state.ToString()}");
+            Debug.Log($"Dog animation state request: {state}");
             _state = state;
             switch (state)
             {
